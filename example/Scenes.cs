@@ -72,8 +72,8 @@ public static class Scenes {
         GameObject levels = Make("Levels", menu, 0, 0, 9);
         Box(levels, 4, 3, 1);
         SwipeDetector swipe = levels.AddComponent<SwipeDetector>();
-        swipe.calibrateLimit = 0.05f;
-        swipe.slowdownValue = 0.01f;
+        swipe.calibrateLimit = 0.6f;
+        swipe.slowdownValue = 0.05f;
         for (int n = 1; n <= 30; n++) {
             GameObject level = Make("Level" + n, levels, 5.8f * (n - 1), 0, 0, layer: 4);
             Box(level, 4, 3, 1);
@@ -88,7 +88,7 @@ public static class Scenes {
             for (int s = 1; s <= 3; s++) {
                 Make("Star" + s, stars, s - 2, 0, 0).SetActive(false);
             }
-            Box(Make("Snap", level, 0, 0, 0, layer: 12), 0.5f, 3, 1);
+            Box(Make("Snap", level, 0, 0, 0, layer: 12), 0.7f, 3, 1);
             Make("Lock", level, 0, 0, -0.5f);
         }
         GameObject selectLight = Make("SelectLight", menu, 0, 3, 8);
@@ -309,26 +309,27 @@ public static class Scenes {
         crossroad.AddComponent<CrossRoadCollider>();
 
         // Right-hand traffic round a crossing at the origin: cars come from the west (z -2) and
-        // from the south (x 2); people cross the east road at x 14.
+        // from the south (x 2); people cross the north road at z 14.
         GameObject nodes = Make("Nodes", null, 0, 0, 0);
         GameObject north = Exit(nodes, 2, 20, 2, 34);
         GameObject east = Exit(nodes, 20, -2, 34, -2);
         GameObject[] west = Road(nodes, new float[] { -37, -2, -8, -2, -4, -2 }, Exit(nodes, 1, 1, 2, 20, 2, 34), east, Exit(nodes, -1, -5, -2, -20, -2, -34));
         Road(nodes, new float[] { 2, -37, 2, -8, 2, -4 }, Exit(nodes, -1, 1, -20, 2, -34, 2), north, Exit(nodes, 5, -1, 20, -2, 34, -2));
-        GameObject[] walk = Path(nodes, 14, -12, 14, -6, 14, 6, 14, 10, 14, 16);
+        GameObject[] walk = Path(nodes, -10, 14, -6, 14, 6, 14, 10, 14, 16, 14);
         Way(walk[1]).trafficNode = true;
         Way(walk[1]).redLight = true;
         Way(walk[3]).final = true;
         Way(walk[4]).destroy = true;
 
         Spawner("CarsWest", -40, -2, 90, 8, false, new CarChance { car = sedan, chance = 3 }, new CarChance { car = taxi, chance = 1 }, new CarChance { car = bus, chance = 1 }).forward = true;
-        CarSpawner south = Spawner("CarsSouth", 2, -40, 0, 10, true, new CarChance { car = sedan, chance = 2 }, new CarChance { car = taxi, chance = 1 });
+        CarSpawner south = Spawner("CarsSouth", 2, -40, 0, 8, true, new CarChance { car = sedan, chance = 2 }, new CarChance { car = taxi, chance = 1 });
         south.left = true;
         south.forward = true;
         GameObject check = Make("SpawnCheck", south.gameObject, 0, 0, 0);
         Box(check, 2, 2, 4, true).center = new Vector3(0, 1, 0);
-        check.AddComponent<SpawnCheck>().myLayer = 10;
-        GameObject people = Make("People", null, 14, 0, -15);
+        check.AddComponent<SpawnCheck>().myLayer = 8;
+        GameObject people = Make("People", null, -13, 0, 14);
+        people.transform.rotation = Quaternion.Euler(0, 90, 0);
         Box(people, 1, 2, 1, true).center = new Vector3(0, 1, 0);
         HumanSpawner humans = people.AddComponent<HumanSpawner>();
         humans.startWait = 2;

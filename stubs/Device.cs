@@ -51,7 +51,8 @@ namespace StandIn {
         static GameObject Find (string name, int nth) =>
             Engine.objects.Where(o => o.name == name && o.activeInHierarchy).Skip(nth - 1).FirstOrDefault();
 
-        // click NAME [N]: down, a frame, up. drag NAME DX: down, DX pixels over 10 frames, up.
+        // click NAME [N]: down, a frame, up. drag NAME DX: down, then DX pixels over 10 frames,
+        // dragging in nine and let go while still moving in the tenth, as a flick does.
         static void Pointer (string[] words) {
             bool drag = words[0] == "drag";
             int number = 1;
@@ -68,7 +69,9 @@ namespace StandIn {
             Mouse(target, "OnMouseDown");
             for (int i = 0; drag && i < 10; i++) {
                 Input.mousePosition += new Vector3(number / 10f, 0, 0);
-                Mouse(target, "OnMouseDrag");
+                if (i < 9) {
+                    Mouse(target, "OnMouseDrag");
+                }
             }
             Input.fireUp = true;
             Mouse(target, "OnMouseUp");
