@@ -21,6 +21,7 @@ static class Play {
         Start(seed);
         PlayerPrefs.SetInt("CurrentLevel", n);
         Engine.LoadScene("Level" + n);
+        Engine.Frame();
     }
 
     // Types the commands; returns what the game printed.
@@ -42,4 +43,18 @@ static class Play {
     public static GameObject Find (string name) => All(name).FirstOrDefault();
     public static T Get<T> (string name) where T : class => Find(name).GetComponent<T>();
     public static string Text (GameObject o) => o.GetComponentInChildren<TextMesh>().text;
+
+    public static AI[] Cars () => Engine.behaviours.OfType<AI>().Where(a => a.gameObject.activeInHierarchy && a.name != "Demo").ToArray();
+    public static AI CarAt (float x, float z) => Cars().FirstOrDefault(a => Vector3.Distance(a.transform.position, new Vector3(x, 0, z)) < 0.5f);
+
+    // The click command for that object: its name and its place among the active ones so named.
+    public static string Click (GameObject o) => "click " + o.name + " " + (Array.IndexOf(All(o.name), o) + 1);
+
+    // Waits in steps of a tenth of a second until the condition holds, for at most the seconds given.
+    public static bool Until (Func<bool> condition, float seconds) {
+        for (int i = 0; i < seconds * 10 && !condition(); i++) {
+            Run("wait 0.1");
+        }
+        return condition();
+    }
 }
