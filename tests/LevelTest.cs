@@ -198,6 +198,22 @@ public class LevelTest {
     }
 
     [Fact]
+    public void TheBusKeepsItsDistanceThroughItsIntersectionTrigger () {
+        Play.Level(1);
+        GameObject block = new GameObject("Block") { layer = 8 };
+        block.transform.position = new Vector3(-26, 0.6f, -2);
+        block.AddComponent<BoxCollider>();
+        AI bus = ObjectPool.instance.GetObjectForType("Bus", false).GetComponent<AI>();
+        bus.transform.position = new Vector3(-40, 0, -2);
+        bus.transform.rotation = Quaternion.Euler(0, 90, 0);
+        bus.decisionList = new[] { 1 };
+        bus.Init();
+        Play.Run("wait 4");
+        Assert.True(bus.frontBusy);
+        Assert.InRange(bus.transform.position.x, -33, -29.5f);
+    }
+
+    [Fact]
     public void CarsAndPeopleArePickedByWeight () {
         Play.Level(1);
         var pick = typeof(CarSpawner).GetMethod("PickCar", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
