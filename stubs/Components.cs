@@ -208,7 +208,6 @@ namespace UnityEngine {
         public string state { get; private set; }
 
         public void SetFloat (string name, float value) { floats[name] = value; }
-        public float GetFloat (string name) => floats.TryGetValue(name, out float value) ? value : 0;
         public void Play (string stateName) {
             state = stateName;
             started = Time.time;

@@ -25,8 +25,6 @@ namespace UnityEngine {
                 Engine.destroyQueue.Add(obj);
             }
         }
-
-        public override string ToString () => name;
     }
 
     public sealed class GameObject : Object {

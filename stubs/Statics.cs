@@ -12,7 +12,7 @@ namespace UnityEngine {
         public static float realtimeSinceStartup { get; internal set; }
     }
 
-    public enum KeyCode { None, Space, Escape, Return, F }
+    public enum KeyCode { None, Space, F }
 
     public static class Input {
         internal static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
@@ -23,7 +23,7 @@ namespace UnityEngine {
         public static bool GetButtonUp (string buttonName) => buttonName == "Fire1" && fireUp;
     }
 
-    public enum TextAnchor { UpperLeft, UpperCenter, MiddleCenter }
+    public enum TextAnchor { UpperLeft }
 
     public class GUIStyleState {
         public Color textColor;
@@ -104,9 +104,7 @@ namespace UnityEngine {
 }
 
 namespace UnityEngine.UI {
-    public class Text : Component {
-        public string text = "";
-    }
+    public class Text : Component { }
 }
 
 namespace UnityEngine.Advertisements {
