@@ -97,13 +97,13 @@ namespace UnityEngine {
                     }
                 }
             }
-            var before = touching.ToList();
+            var before = new Dictionary<(int, int), (Collider, Collider)>(touching);
             touching.Clear();
             foreach (var pair in now) {
                 touching[pair.Key] = pair.Value;
             }
             foreach (var pair in now) {
-                Trigger(before.Any(p => p.Key == pair.Key) ? "OnTriggerStay" : "OnTriggerEnter", pair.Value);
+                Trigger(before.ContainsKey(pair.Key) ? "OnTriggerStay" : "OnTriggerEnter", pair.Value);
             }
             foreach (var pair in before.Where(p => !now.ContainsKey(p.Key))) {
                 Trigger("OnTriggerExit", pair.Value);
