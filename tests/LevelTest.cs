@@ -9,6 +9,14 @@ public class LevelTest {
     static Controller Controller () => GameObject.FindGameObjectWithTag("GameController").GetComponent<Controller>();
     static string Top (int slot) => Play.Text(Camera.main.transform.GetChild(slot - 1).gameObject);
 
+    // Level 1 started, until a car waits at each red stop: the south one, then the west one.
+    static (AI, AI) HeadsWaiting () {
+        Play.Level(1);
+        Play.Run("click Start");
+        Assert.True(Play.Until(() => Play.CarAt(2, -10) != null && Play.CarAt(-10, -2) != null, 15));
+        return (Play.CarAt(2, -10), Play.CarAt(-10, -2));
+    }
+
     [Fact]
     public void BriefingPutsEachQuestOnItsPanel () {
         Play.Level(1);
@@ -52,10 +60,7 @@ public class LevelTest {
 
     [Fact]
     public void ACarAtARedStopWaitsUntilTappedOrUntilItsAngerPassesItsIgnoreLevel () {
-        Play.Level(1);
-        Play.Run("click Start");
-        Assert.True(Play.Until(() => Play.CarAt(2, -10) != null && Play.CarAt(-10, -2) != null, 15));
-        AI south = Play.CarAt(2, -10), west = Play.CarAt(-10, -2);
+        var (south, west) = HeadsWaiting();
         Assert.True(Play.Until(() => west.anger > west.ignoreLevel - 10, 10));
         Assert.Equal(-10, west.transform.position.x, 0);
         Play.Run("wait 1");
@@ -124,10 +129,7 @@ public class LevelTest {
 
     [Fact]
     public void TwoCrossingCarsReleasedAtOnceCrashAndEndTheGame () {
-        Play.Level(1);
-        Play.Run("click Start");
-        Assert.True(Play.Until(() => Play.CarAt(2, -10) != null && Play.CarAt(-10, -2) != null, 15));
-        AI south = Play.CarAt(2, -10), west = Play.CarAt(-10, -2);
+        var (south, west) = HeadsWaiting();
         string log = Play.Run(Play.Click(west.gameObject), Play.Click(south.gameObject), "wait 3");
         Assert.True(west.crashed && south.crashed);
         Assert.Equal("crash", west.GetComponent<AudioSource>().clip.name);
