@@ -305,6 +305,10 @@ public class PeopleAI : MonoBehaviour
                 }
             }
         }
+        if (newNode == null)
+        {
+            newNode = System.Array.Find(possibleNodes, n => n != preNode) ?? preNode;
+        }
         preNode = curNode;
         return newNode;
     }

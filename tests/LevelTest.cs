@@ -92,6 +92,13 @@ public class LevelTest {
         Assert.True(Play.Until(() => person.transform.position.x > 0, 6));
         Assert.True(Play.Until(() => Top(3) == "1/2", 6));
         Assert.True(Play.Until(() => !person.gameObject.activeSelf, 6));
+        // One who may not turn back finds a dead end after the final node: back is its only way.
+        Waypoint[] walk = Engine.behaviours.OfType<Waypoint>().Where(w => w.transform.position.z == 14).ToArray();
+        walk[3].possibleNodes = new[] { walk[2].gameObject };
+        foreach (PeopleAI p in Engine.behaviours.OfType<PeopleAI>()) {
+            p.dontBackTrack = true;
+        }
+        Assert.True(Play.Until(() => Engine.behaviours.OfType<PeopleAI>().Any(p => p.preNode == walk[3].gameObject && p.curNode == walk[2].gameObject), 40));
     }
 
     [Fact]
