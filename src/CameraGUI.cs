@@ -24,7 +24,7 @@ public class CameraGUI : MonoBehaviour {
 			RaycastHit ray2;
 			if (Physics.Raycast(ray, out ray2)) {
 				if (ray2.transform.tag == "Ground") {
-					Instantiate(AI, ray2.transform.position, ray2.transform.rotation);
+					Instantiate(AI, ray2.point, ray2.transform.rotation);
 					y++;
 				}
 			}

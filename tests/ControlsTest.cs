@@ -136,9 +136,9 @@ public class ControlsTest {
     [Fact]
     public void DebugOverlayCountsAndCopiesTheDemoCarOnAGroundClick () {
         Play.Level(1);
-        string shown = Play.Run("click Ground", "show Ground");
+        string shown = Play.Run("click Node 1", "show Ground");
         Assert.Contains("[# if nodes = 27] | [# if AI = 2] | [Left click to spawn more AI]", shown);
-        Assert.Equal(new Vector3(25, 0, 25), Play.Find("Demo(Clone)").transform.position);
+        Assert.Equal(new Vector3(2, -0.5f, 20), Play.Find("Demo(Clone)").transform.position);
         Play.Run("button Next Scene");
         Assert.Equal("Menu", Engine.sceneName);
     }
