@@ -69,6 +69,7 @@ public class AI : MonoBehaviour {
 	private bool switchValue;
 	public void Init(){
 		playerClicked = false;
+		beeped = false;
 		frontBusy = false;
 		speed = maxSpeed;
 		trigger.SetActive (true);

@@ -65,6 +65,8 @@ public class PeopleAI : MonoBehaviour
     public void Init ()
     {
         curNode = FindStartNode();
+        anger = 0;
+        beeped = false;
         hasPoint = true;
         hasSpecialPoint = true;
 

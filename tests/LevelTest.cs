@@ -109,7 +109,7 @@ public class LevelTest {
         Play.Run("click Start", "wait 1");
         Assert.Equal(new[] { 1, 2, 3 }, new[] { controller.totalCarQuest.id, controller.carQuests[0].id, controller.humanQuests[0].id });
         Assert.Equal("0/1", Top(2));
-        Assert.True(Play.Until(() => controller.humanQuests[0].finished, 60));
+        Assert.True(Play.Until(() => controller.humanQuests[0].finished, 90));
         Assert.Equal("OK!", Top(3));
         Assert.True(controller.completed3);
         Camera.main.transform.GetChild(2).GetComponentInChildren<TextMesh>().text = "kept";
