@@ -263,9 +263,10 @@ public class Controller : MonoBehaviour {
                 timeQuest.seconds -= Time.deltaTime;
 
                 // Despite the names, "seconds" holds whole minutes and "milis" the remaining
-                // seconds. For example, 75.4 s left gives 1 and 15.4, shown as "01:15".
-                float seconds = Mathf.Floor(timeQuest.seconds/60);
-                float milis = timeQuest.seconds % 60;
+                // seconds, both of the time rounded to whole seconds. For example, 75.4 s left gives
+                // 1 and 15, shown as "01:15", and 59.6 s gives 1 and 0, shown as "01:00".
+                float seconds = Mathf.Floor(Mathf.Round(timeQuest.seconds)/60);
+                float milis = Mathf.Round(timeQuest.seconds) % 60;
                 string a = "0";
                 string b = "0";
                 // A leading zero is added only to single digits, so both fields are two characters
