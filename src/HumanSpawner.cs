@@ -22,6 +22,7 @@ public class HumanSpawner : MonoBehaviour {
     public Controller controller;
 
     bool collide;
+    int inside;
     bool started;
 
     void Start () {
@@ -34,15 +35,15 @@ public class HumanSpawner : MonoBehaviour {
     }
 
     /// <summary>
-    /// Any collider entering blocks spawning. With overlapping colliders, the first exit clears the
-    /// flag.
+    /// Any collider entering blocks spawning until the last collider inside has left.
     /// </summary>
     void OnTriggerEnter () {
+        inside++;
         collide = true;
     }
 
     void OnTriggerExit () {
-        collide = false;
+        collide = --inside > 0;
     }
 
     void Update () {

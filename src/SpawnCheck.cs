@@ -3,6 +3,7 @@ using UnityEngine;
 public class SpawnCheck : MonoBehaviour {
     public bool collide;
     public int myLayer;
+    int inside;
 	// Use this for initialization
 	void Start () {
 	
@@ -15,11 +16,12 @@ public class SpawnCheck : MonoBehaviour {
 
     void OnTriggerEnter()
     {
+        inside++;
         collide = true;
     }
 
     void OnTriggerExit()
     {
-        collide = false;
+        collide = --inside > 0;
     }
 }
