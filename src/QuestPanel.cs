@@ -220,7 +220,7 @@ public class QuestPanel : MonoBehaviour {
         q2.localScale = new Vector3(q2.localScale.x * 2f, q2.localScale.y * 2f, q2.localScale.z * 2f);
 
         GameObject p3 = (GameObject)Instantiate(actualPanel3, actualPanel3.transform.position, actualPanel3.transform.rotation);
-        Vector3 scl3 = actualPanel2.transform.lossyScale;
+        Vector3 scl3 = actualPanel3.transform.lossyScale;
         p3.transform.SetParent(cam.transform);
         p3.transform.localScale = scl3;
         p3.transform.localPosition = new Vector3(22f, 15.5f, 2);
