@@ -94,14 +94,14 @@ public class SwipeDetector : MonoBehaviour {
         float delta = mCur - mLast;
         if (delta > 0)
         {
-            if (transform.localPosition.x < 0.15f - delta / 50f)
+            if (transform.localPosition.x < 0.15f - delta / 50f * ratio)
             {
                 transform.Translate((new Vector3(delta, 0, 0) / 50f) * ratio);
             }
         }
         else if (delta < 0)
         {
-            if (transform.localPosition.x > -169f - delta / 50f)
+            if (transform.localPosition.x > -169f - delta / 50f * ratio)
             {
                 transform.Translate((new Vector3(delta, 0, 0) / 50f) * ratio);
             }
