@@ -54,6 +54,7 @@ public class QuestButton : MonoBehaviour {
         }
         if (pressed == 3)
         {
+            pressed = 4;
             int lvl = PlayerPrefs.GetInt("CurrentLevel");
             int lvl2 = lvl + 1;
             PlayerPrefs.SetInt("CurrentLevel", lvl2);
