@@ -111,7 +111,7 @@ public class AI : MonoBehaviour {
 		c.center = box.center;
 		c.size = box.size;
 
-		GameObject smoke = (GameObject)Instantiate (controller.smoke, transform.position, Quaternion.identity);
+		GameObject smoke = Instantiate (controller.smoke, transform.position, Quaternion.identity);
 		smoke.transform.parent = transform;
 		GetComponent<AudioSource> ().clip = crashSounds [Random.Range (0, crashSounds.Length)];
 		GetComponent<AudioSource> ().Play ();

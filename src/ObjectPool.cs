@@ -20,7 +20,7 @@ public class ObjectPool : MonoBehaviour {
 					return pooled;
 				}
 				if (!onlyPooled)
-					return (GameObject)Instantiate (prefab);
+					return Instantiate (prefab);
 			}
 		}
 		return null;

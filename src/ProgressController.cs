@@ -13,7 +13,7 @@ public class ProgressController : MonoBehaviour {
 	void Start () {
         full = false;
         Application.targetFrameRate = 30;
-        Screen.sleepTimeout = (int) SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         defWidth = Screen.width;
         defHeight = Screen.height;
         if (PlayerPrefs.GetInt("NotTheFirstTime") != 1)

@@ -136,7 +136,7 @@ public class QuestPanel : MonoBehaviour {
             Q.SetActive(true);
             if (c.car != null)
             {
-                GameObject carS = (GameObject) Instantiate(c.car, Q.transform.position, Q.transform.rotation);
+                GameObject carS = Instantiate(c.car, Q.transform.position, Q.transform.rotation);
                 Destroy(carS.GetComponent<AI>());
                 Destroy(carS.GetComponent<BoxCollider>());
                 Destroy(carS.GetComponent<Rigidbody>());
@@ -174,7 +174,7 @@ public class QuestPanel : MonoBehaviour {
             Q.SetActive(true);
             if (h.human != null)
             {
-                GameObject carS = (GameObject) Instantiate(h.human, Q.transform.position, Q.transform.rotation);
+                GameObject carS = Instantiate(h.human, Q.transform.position, Q.transform.rotation);
                 carS.transform.Rotate(new Vector3(0f, 80f, 0f));
                 Destroy (carS.GetComponent<PeopleAI>());
                 Destroy(carS.GetComponent<BoxCollider>());
@@ -196,7 +196,7 @@ public class QuestPanel : MonoBehaviour {
     {
         controller.action = true;
         darkPanel.SetActive(true);
-        GameObject p1 = (GameObject)Instantiate(actualPanel1, actualPanel1.transform.position, actualPanel1.transform.rotation);
+        GameObject p1 = Instantiate(actualPanel1, actualPanel1.transform.position, actualPanel1.transform.rotation);
         Vector3 scl = actualPanel1.transform.lossyScale;
         p1.name = "Pook";
         p1.transform.SetParent(cam.transform);
@@ -209,7 +209,7 @@ public class QuestPanel : MonoBehaviour {
 
 
 
-        GameObject p2 = (GameObject)Instantiate(actualPanel2, actualPanel2.transform.position, actualPanel2.transform.rotation);
+        GameObject p2 = Instantiate(actualPanel2, actualPanel2.transform.position, actualPanel2.transform.rotation);
         Vector3 scl2 = actualPanel2.transform.lossyScale;
         p2.transform.SetParent(cam.transform);
         p2.transform.localScale = scl2;
@@ -219,7 +219,7 @@ public class QuestPanel : MonoBehaviour {
         Transform q2 = p2.transform.GetChild(0);
         q2.localScale = new Vector3(q2.localScale.x * 2f, q2.localScale.y * 2f, q2.localScale.z * 2f);
 
-        GameObject p3 = (GameObject)Instantiate(actualPanel3, actualPanel3.transform.position, actualPanel3.transform.rotation);
+        GameObject p3 = Instantiate(actualPanel3, actualPanel3.transform.position, actualPanel3.transform.rotation);
         Vector3 scl3 = actualPanel3.transform.lossyScale;
         p3.transform.SetParent(cam.transform);
         p3.transform.localScale = scl3;
