@@ -262,22 +262,22 @@ public class Controller : MonoBehaviour {
             if (timeQuest.active && !timeQuest.finished) {
                 timeQuest.seconds -= Time.deltaTime;
 
-                // Despite the names, "seconds" holds whole minutes and "milis" the remaining
-                // seconds, both of the time rounded to whole seconds. For example, 75.4 s left gives
-                // 1 and 15, shown as "01:15", and 59.6 s gives 1 and 0, shown as "01:00".
-                float seconds = Mathf.Floor(Mathf.Round(timeQuest.seconds)/60);
-                float milis = Mathf.Round(timeQuest.seconds) % 60;
-                string a = "0";
-                string b = "0";
+                // Whole minutes and the remaining seconds, both of the time rounded to whole
+                // seconds. For example, 75.4 s left gives 1 and 15, shown as "01:15", and 59.6 s
+                // gives 1 and 0, shown as "01:00".
+                float minutes = Mathf.Floor(Mathf.Round(timeQuest.seconds)/60);
+                float seconds = Mathf.Round(timeQuest.seconds) % 60;
+                string minutesPad = "0";
+                string secondsPad = "0";
                 // A leading zero is added only to single digits, so both fields are two characters
                 // wide.
-                if(seconds > 9) {
-                    a = "";
+                if(minutes > 9) {
+                    minutesPad = "";
                 }
-                if(Mathf.Round(milis) > 9) {
-                    b = "";
+                if(Mathf.Round(seconds) > 9) {
+                    secondsPad = "";
                 }
-                string text = a + seconds.ToString() + ":" + b + Mathf.Round(milis).ToString();
+                string text = minutesPad + minutes.ToString() + ":" + secondsPad + Mathf.Round(seconds).ToString();
 
                 // On expiry the timer latches finished, shows "OK!" and completes slot 1.
                 if (timeQuest.seconds <= 0) {
@@ -321,8 +321,8 @@ public class Controller : MonoBehaviour {
             } else {
                 GameAnalytics.OnLevelFail(null);
             }
-            GameObject pauseB = GameObject.FindGameObjectWithTag("Pause");
-            pauseB.GetComponent<Animation>().Play("pauseButtonToLeft");
+            GameObject pauseButton = GameObject.FindGameObjectWithTag("Pause");
+            pauseButton.GetComponent<Animation>().Play("pauseButtonToLeft");
             darkPanel = GameObject.FindGameObjectsWithTag("TopPanel");
             foreach(GameObject dark in darkPanel) {
                 Destroy(dark);
