@@ -28,9 +28,9 @@ public class HumanSpawner : MonoBehaviour {
     void Start () {
         started = false;
         controller = GameObject.FindGameObjectWithTag("GameController").GetComponent<Controller>();
-        Renderer[] hehes = GetComponentsInChildren<Renderer>();
-        foreach (Renderer e in hehes) {
-            e.enabled = false;
+        Renderer[] renders = GetComponentsInChildren<Renderer>();
+        foreach (Renderer r in renders) {
+            r.enabled = false;
         }
     }
 
@@ -50,7 +50,7 @@ public class HumanSpawner : MonoBehaviour {
         // Spawning waits for the controller's action flag and starts only once.
         if (!started && controller.action) {
             started = true;
-            StartCoroutine(SpawnCars());
+            StartCoroutine(SpawnPeople());
         }
     }
 
@@ -58,41 +58,36 @@ public class HumanSpawner : MonoBehaviour {
     /// Weighted pick: each entry appears chance times, so chances 3 and 1 give a 75%/25% split. If
     /// all chances are 0 the list is empty and indexing throws.
     /// </summary>
-    string PickCar () {
-        List<int> arr = new List<int>();
+    string PickHuman () {
+        List<int> weighted = new List<int>();
         for (int i = 0; i < people.Length; i++) {
             for (int j = 0; j < people[i].chance; j++) {
-                arr.Add(i);
+                weighted.Add(i);
             }
         }
-        int ind = arr[Random.Range(0, arr.Count)];
-        string tempCar = people[ind].car.name;
-        if (tempCar != null) {
-            return tempCar;
-        }
-        return null;
+        int index = weighted[Random.Range(0, weighted.Count)];
+        return people[index].car.name;
     }
 
-    IEnumerator SpawnCars () {
+    IEnumerator SpawnPeople () {
         yield return new WaitForSeconds(startWait);
         while (!controller.gameOver) {
             for (int i = 0; i < carsCount; i++) {
-                Vector3 tempPosition = new Vector3(transform.position.x, transform.position.y, transform.position.z);
                 // A skipped spawn still waits spawnWait, so a wave takes the same time either way.
                 if (collide || controller.gameOver) {
                 } else {
-                    string hum = PickCar();
-                    GameObject myCar = ObjectPool.instance.GetObjectForType(hum, false);
-                    myCar.transform.position = transform.position;
-                    myCar.transform.rotation = transform.rotation;
-                    myCar.GetComponent<PeopleAI>().Init();
+                    string humanName = PickHuman();
+                    GameObject human = ObjectPool.instance.GetObjectForType(humanName, false);
+                    human.transform.position = transform.position;
+                    human.transform.rotation = transform.rotation;
+                    human.GetComponent<PeopleAI>().Init();
                     // The integer Range excludes its upper bound, so anger 10 with range 3 gives 7
                     // to 12. For angr 10 and alertShow 4, alertLevel is 12 and angerLevel is 20.
                     int angr = anger + Random.Range(-angerRandomRange, angerRandomRange);
-                    int asd = angr - alertShow;
-                    myCar.GetComponent<PeopleAI>().alertLevel = asd * 2;
-                    myCar.GetComponent<PeopleAI>().angerLevel = angr * 2;
-                    myCar.GetComponent<PeopleAI>().dontcare = chillOut;
+                    int alert = angr - alertShow;
+                    human.GetComponent<PeopleAI>().alertLevel = alert * 2;
+                    human.GetComponent<PeopleAI>().angerLevel = angr * 2;
+                    human.GetComponent<PeopleAI>().dontcare = chillOut;
                 }
                 yield return new WaitForSeconds(spawnWait);
             } 

@@ -232,7 +232,7 @@ public class LevelTest {
         Assert.InRange(picks.Count(p => p == "Bus"), 50, 110);
         HumanSpawner people = Play.Get<HumanSpawner>("People");
         people.people[1].chance = 0;
-        var humanPick = typeof(HumanSpawner).GetMethod("PickCar", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        var humanPick = typeof(HumanSpawner).GetMethod("PickHuman", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
         Assert.All(Enumerable.Range(0, 20), i => Assert.Equal("Nerd", humanPick.Invoke(people, null)));
     }
 }
