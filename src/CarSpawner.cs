@@ -56,15 +56,15 @@ public class CarSpawner : MonoBehaviour {
 	}
 
 	private string PickCar () {
-		List<int> stages = new List<int>();
+		List<int> weighted = new List<int>();
 		for (int i = 0; i < cars.Length; i++) {
 		    for (int j = 0; j < cars[i].chance; j++) {
-		            stages.Add(i);
+		            weighted.Add(i);
 		    }
 		}
 
-		int index = Random.Range(0, stages.Count);
-		int curType = stages[index];
+		int index = Random.Range(0, weighted.Count);
+		int curType = weighted[index];
 		return cars[curType].car.name;
 	}
 
@@ -76,25 +76,24 @@ public class CarSpawner : MonoBehaviour {
 		{
 			for (int i = 0; i < carsCount; i++)
 			{
-				Vector3 tempPosition = new Vector3(transform.position.x, transform.position.y, transform.position.z);
 				if (collide) {
 				}
 				else {
-					string carr = PickCar();
-					GameObject temp = ObjectPool.instance.GetObjectForType(carr, false);
-					temp.transform.position = transform.position;
-					temp.transform.rotation = transform.rotation;
-					AI cai = temp.GetComponent<AI>();
-					temp.layer = myLayer;
+					string carName = PickCar();
+					GameObject car = ObjectPool.instance.GetObjectForType(carName, false);
+					car.transform.position = transform.position;
+					car.transform.rotation = transform.rotation;
+					AI cai = car.GetComponent<AI>();
+					car.layer = myLayer;
 
-					temp.transform.GetChild (1).gameObject.GetComponent<BoxTrigger> ().myMask = 1 << myLayer;
-					temp.transform.GetChild (1).gameObject.layer = myLayer;
+					car.transform.GetChild (1).gameObject.GetComponent<BoxTrigger> ().myMask = 1 << myLayer;
+					car.transform.GetChild (1).gameObject.layer = myLayer;
 					cai.decisionList = bools.ToArray ();
 					cai.Init();
 					int angr = anger + Random.Range (-angerRandomRange, angerRandomRange);
-					int asd = angr -  alertShow;
+					int alert = angr -  alertShow;
 					cai.ignoreLevel = angr * 2;
-					cai.alertLevel = asd * 2;
+					cai.alertLevel = alert * 2;
 					cai.dontcare = chillOut;
 				}
 				yield return new WaitForSeconds (spawnWait);

@@ -16,10 +16,10 @@ public class IntersectionTrigger : MonoBehaviour {
     /// </summary>
     private void OnEnable () {
         myChildren = GetComponentsInChildren<Transform>();
-        Renderer[] hehes = GetComponentsInChildren<Renderer>();
+        Renderer[] renders = GetComponentsInChildren<Renderer>();
         
-        foreach(Renderer e in hehes) {
-            e.enabled = false;
+        foreach(Renderer r in renders) {
+            r.enabled = false;
         }
         StartCoroutine("Checker");
 	}
