@@ -12,8 +12,8 @@ public class CameraGUI : MonoBehaviour {
 		foreach (GameObject o in nodes) {
 			x++;
 		}
-		GameObject[] pl = GameObject.FindGameObjectsWithTag("Player");
-		foreach (GameObject o in pl) {
+		GameObject[] players = GameObject.FindGameObjectsWithTag("Player");
+		foreach (GameObject o in players) {
 			y++;
 		}
 	}
@@ -21,10 +21,10 @@ public class CameraGUI : MonoBehaviour {
 	public void Update () {
 		if (Input.GetButtonUp("Fire1")) {
 			Ray ray = GetComponent<Camera>().ScreenPointToRay(Input.mousePosition);
-			RaycastHit ray2;
-			if (Physics.Raycast(ray, out ray2)) {
-				if (ray2.transform.tag == "Ground") {
-					Instantiate(AI, ray2.point, ray2.transform.rotation);
+			RaycastHit hit;
+			if (Physics.Raycast(ray, out hit)) {
+				if (hit.transform.tag == "Ground") {
+					Instantiate(AI, hit.point, hit.transform.rotation);
 					y++;
 				}
 			}
