@@ -45,23 +45,23 @@ public class QuestPanel : MonoBehaviour {
             float time = controller.timeQuest.seconds;
             float minute = Mathf.Floor(time / 60);
             float second = time % 60;
-            string add1 = "0";
-            string add2 = "0";
+            string minutePad = "0";
+            string secondPad = "0";
             if (minute > 9)
             {
-                add1 = string.Empty;
+                minutePad = string.Empty;
             }
             if (Mathf.Round(second) > 9)
             {
-                add2 = string.Empty;
+                secondPad = string.Empty;
             }
 
-            string goal1 = add1 + minute.ToString() + ":" + add2 + Mathf.Round(second).ToString();
+            string goal = minutePad + minute.ToString() + ":" + secondPad + Mathf.Round(second).ToString();
            
-            TextMesh[] texts1 = actualPanel1.transform.GetChild(0).GetComponentsInChildren<TextMesh>();
-            foreach (var item in texts1)
+            TextMesh[] texts = actualPanel1.transform.GetChild(0).GetComponentsInChildren<TextMesh>();
+            foreach (var item in texts)
             {
-                item.text = goal1;
+                item.text = goal;
             }
 
         }
@@ -78,11 +78,11 @@ public class QuestPanel : MonoBehaviour {
                 busy2 = true;
             }
             virtualPanel1.transform.GetChild(2).gameObject.SetActive(true);
-            string goal1 = controller.totalCarQuest.num.ToString();
-            TextMesh[] texts1 = virtualPanel1.transform.GetChild(0).GetComponentsInChildren<TextMesh>();
-            foreach (var item in texts1)
+            string goal = controller.totalCarQuest.num.ToString();
+            TextMesh[] texts = virtualPanel1.transform.GetChild(0).GetComponentsInChildren<TextMesh>();
+            foreach (var item in texts)
             {
-                item.text = goal1;
+                item.text = goal;
             }
 
         }
@@ -105,11 +105,11 @@ public class QuestPanel : MonoBehaviour {
                 busy3 = true;
             }
             virtualPanel2.transform.GetChild(3).gameObject.SetActive(true);
-            string goal1 = controller.totalHumanQuest.num.ToString();
-            TextMesh[] texts1 = virtualPanel2.transform.GetChild(0).GetComponentsInChildren<TextMesh>();
-            foreach (var item in texts1)
+            string goal = controller.totalHumanQuest.num.ToString();
+            TextMesh[] texts = virtualPanel2.transform.GetChild(0).GetComponentsInChildren<TextMesh>();
+            foreach (var item in texts)
             {
-                item.text = goal1;
+                item.text = goal;
             }
 
         }
@@ -132,23 +132,23 @@ public class QuestPanel : MonoBehaviour {
                 parent = actualPanel3;
                 busy3 = true;
             }
-            GameObject Q = parent.transform.GetChild(4).gameObject;
-            Q.SetActive(true);
+            GameObject holder = parent.transform.GetChild(4).gameObject;
+            holder.SetActive(true);
             if (c.car != null)
             {
-                GameObject carS = Instantiate(c.car, Q.transform.position, Q.transform.rotation);
-                Destroy(carS.GetComponent<AI>());
-                Destroy(carS.GetComponent<BoxCollider>());
-                Destroy(carS.GetComponent<Rigidbody>());
-                Destroy(carS.GetComponentInChildren<CarCollider>());
-                carS.transform.SetParent(Q.transform);
-                carS.transform.localScale = new Vector3(carS.transform.localScale.x * 0.7f, carS.transform.localScale.y * 0.7f, carS.transform.localScale.z * 0.7f);
+                GameObject model = Instantiate(c.car, holder.transform.position, holder.transform.rotation);
+                Destroy(model.GetComponent<AI>());
+                Destroy(model.GetComponent<BoxCollider>());
+                Destroy(model.GetComponent<Rigidbody>());
+                Destroy(model.GetComponentInChildren<CarCollider>());
+                model.transform.SetParent(holder.transform);
+                model.transform.localScale = new Vector3(model.transform.localScale.x * 0.7f, model.transform.localScale.y * 0.7f, model.transform.localScale.z * 0.7f);
             }
-            string goal1 = c.goalNum.ToString();
-            TextMesh[] texts1 = parent.transform.GetChild(0).GetComponentsInChildren<TextMesh>();
-            foreach (var item in texts1)
+            string goal = c.goalNum.ToString();
+            TextMesh[] texts = parent.transform.GetChild(0).GetComponentsInChildren<TextMesh>();
+            foreach (var item in texts)
             {
-                item.text = goal1;
+                item.text = goal;
             }
         }
         
@@ -170,25 +170,25 @@ public class QuestPanel : MonoBehaviour {
                 parent = actualPanel3;
                 busy3 = true;
             }
-            GameObject Q = parent.transform.GetChild(4).gameObject;
-            Q.SetActive(true);
+            GameObject holder = parent.transform.GetChild(4).gameObject;
+            holder.SetActive(true);
             if (h.human != null)
             {
-                GameObject carS = Instantiate(h.human, Q.transform.position, Q.transform.rotation);
-                carS.transform.Rotate(new Vector3(0f, 80f, 0f));
-                Destroy (carS.GetComponent<PeopleAI>());
-                Destroy(carS.GetComponent<BoxCollider>());
-                Destroy(carS.GetComponent<Rigidbody>());
-                Destroy(carS.GetComponent<Animator>());
-                Destroy(carS.GetComponentInChildren<PeopleCollider>());
-                carS.transform.SetParent(Q.transform);
-                carS.transform.localScale = new Vector3(carS.transform.localScale.x * 1.5f, carS.transform.localScale.y * 1.5f, carS.transform.localScale.z * 1.5f);
+                GameObject model = Instantiate(h.human, holder.transform.position, holder.transform.rotation);
+                model.transform.Rotate(new Vector3(0f, 80f, 0f));
+                Destroy (model.GetComponent<PeopleAI>());
+                Destroy(model.GetComponent<BoxCollider>());
+                Destroy(model.GetComponent<Rigidbody>());
+                Destroy(model.GetComponent<Animator>());
+                Destroy(model.GetComponentInChildren<PeopleCollider>());
+                model.transform.SetParent(holder.transform);
+                model.transform.localScale = new Vector3(model.transform.localScale.x * 1.5f, model.transform.localScale.y * 1.5f, model.transform.localScale.z * 1.5f);
             }
-            string goal1 = h.goalNum.ToString();
-            TextMesh[] texts1 = parent.transform.GetChild(0).GetComponentsInChildren<TextMesh>();
-            foreach (var item in texts1)
+            string goal = h.goalNum.ToString();
+            TextMesh[] texts = parent.transform.GetChild(0).GetComponentsInChildren<TextMesh>();
+            foreach (var item in texts)
             {
-                item.text = goal1;
+                item.text = goal;
             }
         }
     }
@@ -197,10 +197,9 @@ public class QuestPanel : MonoBehaviour {
         controller.action = true;
         darkPanel.SetActive(true);
         GameObject p1 = Instantiate(actualPanel1, actualPanel1.transform.position, actualPanel1.transform.rotation);
-        Vector3 scl = actualPanel1.transform.lossyScale;
         p1.name = "Pook";
         p1.transform.SetParent(cam.transform);
-        p1.transform.localScale = scl;
+        p1.transform.localScale = actualPanel1.transform.lossyScale;
         p1.transform.localPosition = new Vector3(-20.0f, 15.5f, 2);
         p1.transform.localScale = new Vector3(p1.transform.localScale.x * 0.5f, p1.transform.localScale.y * 0.5f, p1.transform.localScale.z * 0.5f);
 
@@ -210,9 +209,8 @@ public class QuestPanel : MonoBehaviour {
 
 
         GameObject p2 = Instantiate(actualPanel2, actualPanel2.transform.position, actualPanel2.transform.rotation);
-        Vector3 scl2 = actualPanel2.transform.lossyScale;
         p2.transform.SetParent(cam.transform);
-        p2.transform.localScale = scl2;
+        p2.transform.localScale = actualPanel2.transform.lossyScale;
         p2.transform.localPosition = new Vector3(0.0f, 15.5f, 2);
         p2.transform.localScale = new Vector3(p2.transform.localScale.x * 0.5f, p2.transform.localScale.y * 0.5f, p2.transform.localScale.z * 0.5f);
 
@@ -220,9 +218,8 @@ public class QuestPanel : MonoBehaviour {
         q2.localScale = new Vector3(q2.localScale.x * 2f, q2.localScale.y * 2f, q2.localScale.z * 2f);
 
         GameObject p3 = Instantiate(actualPanel3, actualPanel3.transform.position, actualPanel3.transform.rotation);
-        Vector3 scl3 = actualPanel3.transform.lossyScale;
         p3.transform.SetParent(cam.transform);
-        p3.transform.localScale = scl3;
+        p3.transform.localScale = actualPanel3.transform.lossyScale;
         p3.transform.localPosition = new Vector3(22f, 15.5f, 2);
         p3.transform.localScale = new Vector3(p3.transform.localScale.x * 0.5f, p3.transform.localScale.y * 0.5f, p3.transform.localScale.z * 0.5f);
 
