@@ -256,11 +256,11 @@ public class AI : MonoBehaviour {
 
 	}
 
-	public GameObject FindNewNode(int pool, string cc		){
+	public GameObject FindNewNode(int index, string caller){
 		possibleNodes = curNode.GetComponent<Waypoint> ().possibleNodes;
 		while (newNode == null) {
-			if (pool < 10) {
-				newNode = possibleNodes [pool];
+			if (index < 10) {
+				newNode = possibleNodes [index];
 				if (newNode == null) {
 					int n = Random.Range (0, possibleNodes.Length);						
 					newNode = possibleNodes [n];

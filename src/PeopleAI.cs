@@ -141,11 +141,11 @@ public class PeopleAI : MonoBehaviour
             {
                 speed = speed + acceleration;
                 speed = Mathf.Min (speed, maxSpeed);
-                Vector3 target2 = new Vector3(curNode.transform.position.x, transform.position.y, curNode.transform.position.z);
+                Vector3 target = new Vector3(curNode.transform.position.x, transform.position.y, curNode.transform.position.z);
 
                 
 
-                Quaternion rotation = Quaternion.LookRotation(target2 - transform.position);
+                Quaternion rotation = Quaternion.LookRotation(target - transform.position);
                 transform.rotation = Quaternion.Slerp(transform.rotation, rotation, Time.deltaTime * 4);
                 if (Vector3.Distance (curNode.transform.position, transform.position) > 1) {
 					transform.Translate (Vector3.forward * speed * Time.deltaTime);
@@ -273,11 +273,11 @@ public class PeopleAI : MonoBehaviour
                 }
                 speed -= slowdown;
                 speed = Mathf.Max(0, speed);
-                Vector3 target2 = new Vector3(curNode.transform.position.x, transform.position.y, curNode.transform.position.z);
+                Vector3 target = new Vector3(curNode.transform.position.x, transform.position.y, curNode.transform.position.z);
 
 
 
-                Quaternion rotation = Quaternion.LookRotation(target2 - transform.position);
+                Quaternion rotation = Quaternion.LookRotation(target - transform.position);
                 transform.rotation = Quaternion.Slerp(transform.rotation, rotation, Time.deltaTime * 4);
                 if (Vector3.Distance(curNode.transform.position, transform.position) > 1)
                 {
