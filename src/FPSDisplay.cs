@@ -20,9 +20,9 @@ public class FPSDisplay : MonoBehaviour {
         style.alignment = TextAnchor.UpperLeft;
         style.fontSize = h * 2 / 100;
         style.normal.textColor = new Color (1.0f, 1.0f, 1.0f, 1.0f);
-        float mesc = deltaTime * 1000.0f;
+        float msec = deltaTime * 1000.0f;
         float fps = 1.0f / deltaTime;
-        string text = string.Format("{0:0.0} ms ({1:0.} fps)", mesc, fps);
+        string text = string.Format("{0:0.0} ms ({1:0.} fps)", msec, fps);
         GUI.Label(rect, text, style);
     }
 }

@@ -8,8 +8,8 @@ public class LevelNumber : MonoBehaviour {
     
     private void Start () {
         // The label TextMeshes sit under the grandchild at index 0,0. Each one shows "Lvl.N".
-        TextMesh[] tmp = transform.GetChild(0).GetChild(0).gameObject.GetComponentsInChildren<TextMesh>();
-        foreach (TextMesh tm in tmp) {
+        TextMesh[] labels = transform.GetChild(0).GetChild(0).gameObject.GetComponentsInChildren<TextMesh>();
+        foreach (TextMesh tm in labels) {
             tm.text = "Lvl." + levelNumber;
         }
     }

@@ -23,8 +23,8 @@ public class ProgressController : MonoBehaviour {
             ResetAllQuests();
         }
         
-        float yMove = (Mathf.Clamp(PlayerPrefs.GetInt("CurrentLevel") - 1, 0, 29) * -5.80f);
-        levelPanel.transform.localPosition = new Vector3(yMove, levelPanel.transform.localPosition.y, levelPanel.transform.localPosition.z);
+        float xMove = (Mathf.Clamp(PlayerPrefs.GetInt("CurrentLevel") - 1, 0, 29) * -5.80f);
+        levelPanel.transform.localPosition = new Vector3(xMove, levelPanel.transform.localPosition.y, levelPanel.transform.localPosition.z);
         SetQuests();
     }
 
@@ -45,21 +45,21 @@ public class ProgressController : MonoBehaviour {
         int completed = 0;
         for (int l = 1; l < numOfLevels + 1; l++)
         {
-            GameObject levels = levelPanel.transform.GetChild(l - 1).gameObject;
+            GameObject level = levelPanel.transform.GetChild(l - 1).gameObject;
             if (PlayerPrefs.GetInt("Level" + l.ToString() + "Unlocked") == 1)
             {
-                levels.transform.GetChild(2).gameObject.SetActive(false);
-                SpriteRenderer spr = levels.GetComponentInChildren<SpriteRenderer>();
+                level.transform.GetChild(2).gameObject.SetActive(false);
+                SpriteRenderer spr = level.GetComponentInChildren<SpriteRenderer>();
                 spr.color = Color.white;
             }
-            GameObject q = levels.transform.GetChild(0).GetChild(3).gameObject;
+            GameObject stars = level.transform.GetChild(0).GetChild(3).gameObject;
             for (int r = 1; r < 4; r++)
             {
                 
                 if (PlayerPrefs.GetInt("Level" + l.ToString() + "Quest" + r.ToString()) == 1)
                 {
                     completed++;
-                    q.transform.GetChild(r - 1).gameObject.SetActive(true);
+                    stars.transform.GetChild(r - 1).gameObject.SetActive(true);
                 }
             }
         }

@@ -56,8 +56,8 @@ public class QuestButton : MonoBehaviour {
         {
             pressed = 4;
             int lvl = PlayerPrefs.GetInt("CurrentLevel");
-            int lvl2 = lvl + 1;
-            PlayerPrefs.SetInt("CurrentLevel", lvl2);
+            int nextLevel = lvl + 1;
+            PlayerPrefs.SetInt("CurrentLevel", nextLevel);
             GameObject txt = GameObject.FindGameObjectWithTag("Text");
             if (txt != null)
             {
@@ -65,13 +65,13 @@ public class QuestButton : MonoBehaviour {
             }
             
             AdManager.Instance.ShowVideoSkippableOrFull();
-            if (lvl2 > 30)
+            if (nextLevel > 30)
             {
                 SceneManager.LoadSceneAsync(0);
             }
             else
             {
-                SceneManager.LoadSceneAsync("Level" + (lvl2));
+                SceneManager.LoadSceneAsync("Level" + nextLevel);
             }
         }
     }
