@@ -274,10 +274,10 @@ public class Controller : MonoBehaviour {
                 if(minutes > 9) {
                     minutesPad = "";
                 }
-                if(Mathf.Round(seconds) > 9) {
+                if(seconds > 9) {
                     secondsPad = "";
                 }
-                string text = minutesPad + minutes.ToString() + ":" + secondsPad + Mathf.Round(seconds).ToString();
+                string text = minutesPad + minutes.ToString() + ":" + secondsPad + seconds.ToString();
 
                 // On expiry the timer latches finished, shows "OK!" and completes slot 1.
                 if (timeQuest.seconds <= 0) {
